@@ -1,0 +1,6 @@
+namespace Prinolin.Corpus;
+
+public sealed record BigramModelDocument(
+    long TotalBigrams,
+    int UniqueBigrams,
+    IReadOnlyList<BigramEntry> Entries);

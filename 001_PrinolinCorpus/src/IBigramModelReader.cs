@@ -1,0 +1,6 @@
+namespace Prinolin.Corpus;
+
+public interface IBigramModelReader
+{
+    IBigramModel Read(string path);
+}

@@ -1,0 +1,6 @@
+namespace Prinolin.Corpus;
+
+public interface IBigramModelValidator
+{
+    void Validate(IBigramModel model);
+}

@@ -1,0 +1,6 @@
+namespace Prinolin.Corpus;
+
+public interface IFrequencyModelReader
+{
+    IFrequencyModel Read(string path);
+}

@@ -1,0 +1,6 @@
+namespace Prinolin.Corpus;
+
+public interface IFrequencyModelValidator
+{
+    void Validate(IFrequencyModel model);
+}

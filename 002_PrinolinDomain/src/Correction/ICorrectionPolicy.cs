@@ -1,0 +1,6 @@
+namespace Prinolin.Domain.Correction;
+
+public interface ICorrectionPolicy
+{
+    CorrectionDecision Evaluate(DetectionResult detection, CorrectionMode mode);
+}

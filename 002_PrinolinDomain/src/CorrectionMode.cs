@@ -1,0 +1,8 @@
+namespace Prinolin.Domain;
+
+public enum CorrectionMode
+{
+    FullText,
+    SelectionOnly,
+    LastWord
+}

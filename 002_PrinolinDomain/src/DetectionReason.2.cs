@@ -1,0 +1,10 @@
+namespace Prinolin.Domain;
+
+public enum DetectionReason
+{
+    Unknown,
+    LayoutMismatch,
+    LowConfidence,
+    UnsupportedLayout,
+    EmptyText
+}

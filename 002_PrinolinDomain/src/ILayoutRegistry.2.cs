@@ -1,0 +1,10 @@
+using System.Collections.Generic;
+
+namespace Prinolin.Domain;
+
+public interface ILayoutRegistry
+{
+    IReadOnlyCollection<Layout> GetSupportedLayouts();
+    Layout GetById(string id);
+    LayoutProfile GetProfile(Layout sourceLayout, Layout targetLayout);
+}

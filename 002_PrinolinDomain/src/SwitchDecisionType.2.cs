@@ -1,0 +1,8 @@
+namespace Prinolin.Domain;
+
+public enum SwitchDecisionType
+{
+    NoAction,
+    SwitchOnly,
+    SwitchAndCorrect
+}

@@ -1,0 +1,6 @@
+namespace Prinolin.Domain.Updates;
+
+public sealed record UpdateDownloadProgress(
+    long BytesReceived,
+    long? TotalBytes,
+    double? Percentage);
