@@ -20,4 +20,10 @@ public enum DetectionReason
 
     /// <summary>Not enough characters to make a reliable detection.</summary>
     InsufficientTextLength = 4,
+
+    Unknown,
+    LayoutMismatch,
+    LowConfidence,
+    UnsupportedLayout,
+    EmptyText
 }

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 namespace Prinolin.Domain;
 
-public interface ILanguageDetector
+public partial interface ILanguageDetector
 {
     DetectionResult Detect(TextSnapshot snapshot, IReadOnlyCollection<Layout> availableLayouts);
 }

@@ -4,7 +4,7 @@ namespace Prinolin.Domain;
 /// Analyses text to determine if it was typed in the wrong keyboard layout.
 /// UI, Application, and SwitchPolicy must never depend on the specific implementation.
 /// </summary>
-public interface ILanguageDetector
+public partial interface ILanguageDetector
 {
     /// <summary>
     /// Analyses the given text against current layout context and returns a

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 namespace Prinolin.Domain;
 
-public interface ILayoutRegistry
+public partial interface ILayoutRegistry
 {
     IReadOnlyCollection<Layout> GetSupportedLayouts();
     Layout GetById(string id);

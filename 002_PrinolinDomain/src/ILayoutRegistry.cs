@@ -6,7 +6,7 @@ namespace Prinolin.Domain;
 /// Holds all known layouts and builds profiles for every translation pair.
 /// Injectable into application services and the detector.
 /// </summary>
-public interface ILayoutRegistry
+public partial interface ILayoutRegistry
 {
     /// <summary>Returns all layouts currently available on this system.</summary>
     IReadOnlyList<Layout> All { get; }

@@ -1,6 +1,6 @@
 namespace Prinolin.Domain.Decision;
 
-public interface ICorrectionDecisionService
+public partial interface ICorrectionDecisionService
 {
     SwitchDecision Decide(DetectionResult detection, CorrectionMode mode);
 }

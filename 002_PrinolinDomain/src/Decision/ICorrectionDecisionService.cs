@@ -5,7 +5,7 @@ using Prinolin.Domain;
 /// <summary>
 /// Decides, for a captured snapshot, whether to switch layout and/or correct text.
 /// </summary>
-public interface ICorrectionDecisionService
+public partial interface ICorrectionDecisionService
 {
     /// <summary>
     /// Evaluates a captured snapshot and returns a SwitchDecision describing

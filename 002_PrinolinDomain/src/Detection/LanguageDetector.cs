@@ -1,5 +1,3 @@
-using Prinolin.Domain.Common;
-
 namespace Prinolin.Domain.Detection;
 
 internal sealed class LanguageDetector : ILanguageDetector
@@ -19,6 +17,9 @@ internal sealed class LanguageDetector : ILanguageDetector
         ArgumentNullException.ThrowIfNull(registry);
         _registry = registry;
     }
+
+    public DetectionResult Analyze(string text, Layout currentLayout)
+        => Detect(TextSnapshot.FromText(text, DateTimeOffset.Now), _registry.All);
 
     public DetectionResult Detect(
         TextSnapshot snapshot,
@@ -71,19 +72,19 @@ internal sealed class LanguageDetector : ILanguageDetector
         if (switchScore >= SwitchThreshold)
         {
             return new DetectionResult(
-                ShouldSwitch: true,
-                Confidence: ConfidenceScore.From(switchScore),
-                SourceLayout: sourceLayout,
-                TargetLayout: targetLayout,
-                Reason: DetectionReason.LayoutMismatch);
+                shouldSwitch: true,
+                confidence: ConfidenceScore.From(switchScore),
+                detectedSourceLayout: sourceLayout,
+                suggestedTargetLayout: targetLayout,
+                reason: DetectionReason.LayoutMismatch);
         }
 
         return new DetectionResult(
-            ShouldSwitch: false,
-            Confidence: ConfidenceScore.From(Math.Max(0.5, 1.0 - switchScore)),
-            SourceLayout: sourceLayout,
-            TargetLayout: null,
-            Reason: DetectionReason.Unknown);
+            shouldSwitch: false,
+            confidence: ConfidenceScore.From(Math.Max(0.5, 1.0 - switchScore)),
+            detectedSourceLayout: sourceLayout,
+            suggestedTargetLayout: null,
+            reason: DetectionReason.Unknown);
     }
 
     private static double ComputeSwitchScore(string converted, string targetId)
@@ -123,6 +124,6 @@ internal sealed class LanguageDetector : ILanguageDetector
         => layouts.FirstOrDefault(l => string.Equals(l.Id, id, StringComparison.OrdinalIgnoreCase));
 
     private static DetectionResult Inconclusive(ConfidenceScore confidence, DetectionReason reason)
-        => new(ShouldSwitch: false, Confidence: confidence,
-               SourceLayout: null, TargetLayout: null, Reason: reason);
+        => new(shouldSwitch: false, confidence: confidence,
+               detectedSourceLayout: null, suggestedTargetLayout: null, reason: reason);
 }

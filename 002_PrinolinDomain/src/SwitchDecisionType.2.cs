@@ -1,8 +1,0 @@
-namespace Prinolin.Domain;
-
-public enum SwitchDecisionType
-{
-    NoAction,
-    SwitchOnly,
-    SwitchAndCorrect
-}
