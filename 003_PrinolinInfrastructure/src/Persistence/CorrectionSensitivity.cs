@@ -1,0 +1,9 @@
+namespace Prinolin.Infrastructure.Persistence;
+
+/// <summary>How readily text is corrected.</summary>
+public enum CorrectionSensitivity
+{
+    Conservative,
+    Balanced,
+    Aggressive,
+}

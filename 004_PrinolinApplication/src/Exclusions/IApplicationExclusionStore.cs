@@ -1,0 +1,8 @@
+namespace Prinolin.Application.Exclusions;
+
+public interface IApplicationExclusionStore
+{
+    Task<IReadOnlyList<ApplicationExclusionRule>> LoadAsync(CancellationToken cancellationToken = default);
+
+    Task SaveAsync(IReadOnlyList<ApplicationExclusionRule> rules, CancellationToken cancellationToken = default);
+}

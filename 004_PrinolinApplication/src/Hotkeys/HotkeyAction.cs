@@ -1,0 +1,10 @@
+namespace Prinolin.Application.Hotkeys;
+
+public enum HotkeyAction
+{
+    PauseResume,
+    ForceCorrection,
+    OpenSettings,
+    AddToDictionary,
+    CorrectionUndo,
+}
