@@ -18,17 +18,18 @@ using Prinolin.Infrastructure.Updates;
 
 namespace Prinolin.Tests;
 
-/// <summary>Each test points the data folder (XDG_DATA_HOME) at its own temporary folder; they run one by one.</summary>
+/// <summary>Each test points the data folder (XDG_DATA_HOME) at a folder under its own temporary folder that does not
+/// exist yet; they run one by one.</summary>
 public sealed class InfrastructureTests : IDisposable
 {
     private readonly string _root = Directory.CreateTempSubdirectory("prinolin-data-").FullName;
     private readonly TestHotkeyManager _hotkeys = new();
 
-    public InfrastructureTests() => Environment.SetEnvironmentVariable("XDG_DATA_HOME", _root);
+    public InfrastructureTests() => Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(_root, "data"));
 
     public void Dispose() => Directory.Delete(_root, recursive: true);
 
-    private string DataFile(string name) => Path.Combine(_root, "Prinolin", name);
+    private string DataFile(string name) => Path.Combine(_root, "data", "Prinolin", name);
 
     private ServiceProvider Compose(Action<UpdateOptions>? updates = null)
     {
@@ -170,6 +171,7 @@ public sealed class InfrastructureTests : IDisposable
 
         Assert.Equal(new Version(1, 2, 0), update.Version);
         Assert.Equal(installer, File.ReadAllBytes(file.FullName));
+        Assert.StartsWith(DataFile("Updates"), file.FullName);
         Assert.Equal(installer.Length, progress[^1].BytesReceived);
         Assert.Equal(100, progress[^1].Percentage);
 

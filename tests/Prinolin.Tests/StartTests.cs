@@ -7,7 +7,8 @@ public sealed class StartTests
     [Fact]
     public async Task Start_CorrectsEachLine_AndKeepsTheSettingsFile()
     {
-        var data = Directory.CreateTempSubdirectory("prinolin-start-").FullName;
+        var root = Directory.CreateTempSubdirectory("prinolin-start-").FullName;
+        var data = Path.Combine(root, "data");
         var start = new ProcessStartInfo("dotnet", [Path.Combine(AppContext.BaseDirectory, "Prinolin.App.dll")])
         {
             RedirectStandardInput = true,
@@ -27,6 +28,6 @@ public sealed class StartTests
         Assert.Equal(["привет мир", "PauseResume"], output.Split('\n', StringSplitOptions.RemoveEmptyEntries));
         Assert.Contains("Hotkeys stopped", await errors);
         Assert.True(File.Exists(Path.Combine(data, "Prinolin", "settings.json")));
-        Directory.Delete(data, recursive: true);
+        Directory.Delete(root, recursive: true);
     }
 }

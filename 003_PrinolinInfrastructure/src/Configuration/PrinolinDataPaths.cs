@@ -7,7 +7,8 @@ namespace Prinolin.Infrastructure.Configuration;
 public static class PrinolinDataPaths
 {
     public static string DataDirectory =>
-        Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Prinolin");
+        Path.Combine(Environment.GetFolderPath(
+            Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.DoNotVerify), "Prinolin");
 
     public static string SettingsJsonPath => Path.Combine(DataDirectory, "settings.json");
 

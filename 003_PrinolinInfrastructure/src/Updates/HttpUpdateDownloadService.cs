@@ -170,7 +170,8 @@ public sealed partial class HttpUpdateDownloadService : IUpdateDownloadService
             return _options.DownloadDirectory;
         }
 
-        var localAppData = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
+        var localAppData = Environment.GetFolderPath(
+            Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.DoNotVerify);
         return Path.Combine(localAppData, "Prinolin", "Updates");
     }
 
