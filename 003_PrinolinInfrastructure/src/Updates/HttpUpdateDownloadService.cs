@@ -1,6 +1,7 @@
 using System.Security.Cryptography;
 using Prinolin.Application.Updates;
 using Prinolin.Domain.Updates;
+using Prinolin.Infrastructure.Configuration;
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Options;
 
@@ -170,9 +171,7 @@ public sealed partial class HttpUpdateDownloadService : IUpdateDownloadService
             return _options.DownloadDirectory;
         }
 
-        var localAppData = Environment.GetFolderPath(
-            Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.DoNotVerify);
-        return Path.Combine(localAppData, "Prinolin", "Updates");
+        return Path.Combine(PrinolinDataPaths.DataDirectory, "Updates");
     }
 
     private static string ResolveFileName(UpdateInfo update)
