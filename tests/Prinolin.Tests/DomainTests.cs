@@ -61,13 +61,11 @@ public sealed class DomainTests
     }
 
     [Fact]
-    public void Analyze_CorrectText_TakesNoAction_AndMixedTextOnlySwitches()
+    public void Analyze_CorrectOrMixedText_TakesNoAction()
     {
         Assert.Equal(SwitchDecisionType.NoAction, Analyze(TextSnapshot.FromText("hello", DateTimeOffset.Now)).Type);
 
-        var mixed = Analyze(TextSnapshot.FromText("hello мир", DateTimeOffset.Now));
-        Assert.Equal(SwitchDecisionType.SwitchOnly, mixed.Type);
-        Assert.Null(mixed.Correction);
+        Assert.Equal(SwitchDecisionType.NoAction, Analyze(TextSnapshot.FromText("hello мир", DateTimeOffset.Now)).Type);
     }
 
     [Fact]
@@ -94,7 +92,7 @@ public sealed class DomainTests
     [InlineData(DetectionReason.Unknown, CorrectionMode.FullText, SwitchDecisionType.NoAction)]
     [InlineData(DetectionReason.EmptyText, CorrectionMode.FullText, SwitchDecisionType.NoAction)]
     [InlineData(DetectionReason.UnsupportedLayout, CorrectionMode.FullText, SwitchDecisionType.NoAction)]
-    [InlineData(DetectionReason.LowConfidence, CorrectionMode.FullText, SwitchDecisionType.SwitchOnly)]
+    [InlineData(DetectionReason.LowConfidence, CorrectionMode.FullText, SwitchDecisionType.NoAction)]
     [InlineData(DetectionReason.LowConfidence, CorrectionMode.LastWord, SwitchDecisionType.NoAction)]
     public void Decide_WithoutRecommendedSwitch_FollowsTheReason(
         DetectionReason reason, CorrectionMode mode, SwitchDecisionType expected)

@@ -53,6 +53,7 @@ internal sealed class CorrectionDecisionService : ICorrectionDecisionService
             DetectionReason.EmptyText => SwitchDecisionType.NoAction,
             DetectionReason.UnsupportedLayout => SwitchDecisionType.NoAction,
             DetectionReason.LowConfidence => mode == CorrectionMode.FullText
+                && detection is { DetectedSourceLayout: not null, SuggestedTargetLayout: not null }
                 ? SwitchDecisionType.SwitchOnly
                 : SwitchDecisionType.NoAction,
             _ => detection.ShouldSwitch && MeetsThreshold(detection.Confidence, mode)
