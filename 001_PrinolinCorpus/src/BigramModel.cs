@@ -9,12 +9,13 @@ public sealed class BigramModel : IBigramModel
     private readonly string[] firsts;
     private readonly int[] offsets;
 
-    public BigramModel(long totalBigrams, IReadOnlyList<BigramEntry> entries)
+    public BigramModel(long totalBigrams, IReadOnlyList<BigramEntry> entries, int? uniqueBigrams = null)
     {
         ArgumentNullException.ThrowIfNull(entries);
 
         TotalBigrams = totalBigrams;
         Entries = entries;
+        UniqueBigrams = uniqueBigrams ?? entries.Count;
 
         var owned = new BigramEntry[entries.Count];
         for (var i = 0; i < entries.Count; i++)
@@ -26,7 +27,7 @@ public sealed class BigramModel : IBigramModel
     }
 
     public long TotalBigrams { get; }
-    public int UniqueBigrams => Entries.Count;
+    public int UniqueBigrams { get; }
     public IReadOnlyList<BigramEntry> Entries { get; }
 
     public bool TryGet(string first, out ReadOnlySpan<BigramEntry> entries)

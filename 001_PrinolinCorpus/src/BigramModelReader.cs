@@ -20,7 +20,7 @@ public sealed class BigramModelReader : IBigramModelReader
             var document = JsonSerializer.Deserialize<BigramModelDocument>(stream, JsonOptions)
                 ?? throw new BigramModelException($"Bigram model {path} deserialized to null.");
 
-            return new BigramModel(document.TotalBigrams, document.Entries ?? []);
+            return new BigramModel(document.TotalBigrams, document.Entries ?? [], document.UniqueBigrams);
         }
         catch (JsonException exception)
         {

@@ -20,7 +20,7 @@ public sealed class FrequencyModelReader : IFrequencyModelReader
             var document = JsonSerializer.Deserialize<FrequencyModelDocument>(stream, JsonOptions)
                 ?? throw new FrequencyModelException($"Frequency model {path} deserialized to null.");
 
-            return new FrequencyModel(document.TotalWordCount, document.Entries ?? []);
+            return new FrequencyModel(document.TotalWordCount, document.Entries ?? [], document.UniqueWords);
         }
         catch (JsonException exception)
         {
