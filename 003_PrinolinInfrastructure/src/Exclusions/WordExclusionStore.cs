@@ -88,6 +88,11 @@ internal sealed class WordExclusionStore : IWordExclusionStore
             TryDeleteTemp(tempPath);
             throw new WordExclusionPersistenceException("Word exclusion store could not be written.", ex);
         }
+        catch (OperationCanceledException)
+        {
+            TryDeleteTemp(tempPath);
+            throw;
+        }
     }
 
     private void TryDeleteTemp(string tempPath)

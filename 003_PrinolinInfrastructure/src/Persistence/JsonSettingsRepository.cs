@@ -60,6 +60,11 @@ public sealed partial class JsonSettingsRepository : ISettingsRepository
             Log.Failed(_logger, "written", _path, ex);
             throw new InfrastructureException("Settings file could not be written.", ex);
         }
+        catch (OperationCanceledException)
+        {
+            File.Delete(tempPath);
+            throw;
+        }
     }
 
     private static partial class Log
