@@ -2,7 +2,7 @@ namespace Prinolin.Domain;
 
 /// <summary>
 /// A value in [0.0, 1.0] representing detection confidence.
-/// Readonly record struct — value type per spec §7.1.
+/// Readonly record struct — a value type.
 /// </summary>
 public readonly record struct ConfidenceScore
 {

@@ -3,7 +3,7 @@ namespace Prinolin.Domain;
 /// <summary>
 /// A logical keyboard key as recognised by Prinolin's hotkey system.
 /// Opaque string wrapper — platform mapping happens in the Infrastructure layer.
-/// Readonly record struct (value type) per spec §7.1.
+/// Readonly record struct (value type).
 /// </summary>
 public readonly record struct KeyboardKey
 {
