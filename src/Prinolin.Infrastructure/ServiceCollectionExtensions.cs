@@ -22,7 +22,7 @@ public static class ServiceCollectionExtensions
     {
         services.AddSingleton<ISettingsRepository>(sp =>
             new JsonSettingsRepository(
-                sp.GetRequiredService<Microsoft.Extensions.Logging.ILogger<JsonSettingsRepository>>(),
+                sp.GetRequiredService<ILogger<JsonSettingsRepository>>(),
                 JsonSettingsRepository.DefaultSettingsPath));
 
         services.AddSingleton<ISettingsService, SettingsService>();

@@ -83,8 +83,8 @@ public static class VirtualKeys
 
     public static string GetName(uint vk) => vk switch
     {
-        >= A and <= Z => ((char)(A + (vk - A))).ToString(),
-        >= D0 and <= D9 => ((char)(D0 + (vk - D0))).ToString(),
+        >= A and <= Z => ((char)vk).ToString(),
+        >= D0 and <= D9 => ((char)vk).ToString(),
         >= F1 and <= F24 => $"F{vk - F1 + 1}",
         Back => "Backspace",
         Tab => "Tab",

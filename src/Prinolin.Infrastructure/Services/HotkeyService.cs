@@ -33,8 +33,8 @@ internal sealed partial class HotkeyService : IHotkeyService, IDisposable
         await _semaphore.WaitAsync(cancellationToken).ConfigureAwait(false);
         try
         {
-            var s = await _settingsService.GetAsync(cancellationToken).ConfigureAwait(false);
-            RegisterAll(s.Hotkeys);
+            var settings = await _settingsService.GetAsync(cancellationToken).ConfigureAwait(false);
+            RegisterAll(settings.Hotkeys);
             _hotkeyManager.HotkeyTriggered += OnHotkeyTriggered;
         }
         finally { _semaphore.Release(); }
@@ -46,8 +46,8 @@ internal sealed partial class HotkeyService : IHotkeyService, IDisposable
         try
         {
             UnregisterAll();
-            var s = await _settingsService.GetAsync(cancellationToken).ConfigureAwait(false);
-            RegisterAll(s.Hotkeys);
+            var settings = await _settingsService.GetAsync(cancellationToken).ConfigureAwait(false);
+            RegisterAll(settings.Hotkeys);
             Log.HotkeysReloaded(_logger);
         }
         finally { _semaphore.Release(); }
