@@ -4,7 +4,7 @@ public sealed class BigramModel : IBigramModel
 {
     private readonly BigramEntry[] entries;
 
-    // Distinct ,First' values in ordinal order; offsets[i] is the start index of the group for
+    // Distinct 'First' values in ordinal order; offsets[i] is the start index of the group for
     // firsts[i] in [entries] and offsets[^1] is the total entry count.
     private readonly string[] firsts;
     private readonly int[] offsets;
